@@ -1,0 +1,63 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+
+public class PlayerScoresSlotContainer : MonoBehaviour
+{
+    public Image CrownImage;
+    public Image ScoreImage;
+    public Image PlayerImage;
+    public Text PlayerName;
+    public Image[] PlayerBoxesNumbers = new Image[5];
+
+    /// <summary>
+    /// Shows Number with one sprite per digit, least significant first: 42 becomes "42000", so
+    /// image 0 gets 4, image 1 gets 2, and images 2 to 4 are cleared.
+    /// </summary>
+    public void NumberToImage(int Number, Sprite[] BoxNumbers)
+    {
+        if (Number > 0)
+        {
+            string n = Number.ToString();
+            Debug.Log("Number: " + Number + ", For: " + (5 - Number.ToString().Length));
+            Debug.Log("Text number: " + n + ", Lenght: " + n.Length);
+            string t = string.Empty;
+
+            for (int i = 0; i < 5 - Number.ToString().Length; i++)
+            {
+                t += "0";
+            }
+
+            Debug.Log("Text text: " + t);
+            // Padding goes on the right, so trailing zeros mark unused high digits.
+            n += t;
+
+            Debug.Log("Text number: " + n + ", Lenght: " + n.Length);
+
+            bool Empty = true;
+
+            // Scanning from the highest slot clears leading zeros until the first nonzero digit;
+            // zeros below it are still drawn.
+            for (int i = PlayerBoxesNumbers.Length - 1; i >= 0; i--)
+            {
+                if (Convert.ToInt32(n[i].ToString()) != 0)
+                {
+                    Empty = false;
+                }
+
+                PlayerBoxesNumbers[i].sprite = !Empty ? BoxNumbers[Convert.ToInt32(n[i].ToString())] : null;
+            }
+        }
+        else
+        {
+            // Zero or negative shows a single 0 digit.
+            PlayerBoxesNumbers[0].sprite = BoxNumbers[0];
+
+            for (int i = PlayerBoxesNumbers.Length - 1; i > 0; i--)
+            {
+                PlayerBoxesNumbers[i].sprite = null;
+            }
+        }
+    }
+}
