@@ -64,9 +64,9 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1;
         AudioClip playing;
-        double until;
+        double from, until;
 
-        public bool isPlaying => playing is not null && Engine.Now < until;
+        public bool isPlaying => playing is not null && Engine.Now + 1e-6 >= from && Engine.Now < until;
 
         /// <summary>What the source plays now, or null.</summary>
         public AudioClip Playing => isPlaying ? playing : null;
@@ -75,6 +75,7 @@ namespace UnityEngine
         {
             if (c is null || !gameObject.activeInHierarchy) return;
             playing = c;
+            from = Engine.Now + delay;
             until = once ? Engine.Now + delay + c.length : double.MaxValue;
             Console.WriteLine($"[audio] {name} plays {c.name}{(once ? " once" : "")} at volume {volume}{(delay > 0 ? $" after {delay}s" : "")}");
         }
@@ -87,7 +88,7 @@ namespace UnityEngine
 
         public void Stop()
         {
-            if (!isPlaying) return;
+            if (playing is null || Engine.Now >= until) return;
             playing = null;
             Console.WriteLine($"[audio] {name} stops");
         }

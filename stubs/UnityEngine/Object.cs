@@ -37,6 +37,15 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Engine.Clone(original, parent, true, position);
 
+        /// <summary>The components of type T on the active objects of the loaded scene and the kept ones.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Component
+        {
+            var found = new List<T>();
+            foreach (GameObject go in Engine.Live)
+                if (go.Alive && go.activeInHierarchy) found.AddRange(go.GetComponents<T>());
+            return found.ToArray();
+        }
+
         public static void Destroy(Object obj) => Engine.Destroy(obj, 0);
 
         public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
@@ -118,6 +127,13 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 
+        public T[] GetComponents<T>()
+        {
+            var found = new List<T>();
+            foreach (Component c in Components) if (c is T t && c.Alive) found.Add(t);
+            return found.ToArray();
+        }
+
         public Component GetComponent(Type type)
         {
             foreach (Component c in Components) if (type.IsInstanceOfType(c) && c.Alive) return c;
@@ -144,6 +160,8 @@ namespace UnityEngine
         public override string name { get => Go?.name; set => Go.name = value; }
 
         public T GetComponent<T>() => Go.GetComponent<T>();
+
+        public T[] GetComponents<T>() => Go.GetComponents<T>();
     }
 
     public class Behaviour : Component
