@@ -128,6 +128,7 @@ public class AudioController : MonoBehaviour
             case RuntimePlatform.OSXEditor:
             case RuntimePlatform.OSXPlayer:
             case RuntimePlatform.LinuxEditor:
+            case RuntimePlatform.LinuxPlayer:
                 PlayingOnPC = true;
                 break;
         }
@@ -172,6 +173,7 @@ public class AudioController : MonoBehaviour
     public void PlayTheme(AudioClip Theme)
     {
         MusicIntro.Stop();
+        MusicIntro.clip = null;
         MusicTheme.Stop();
         MusicTheme.clip = Theme;
         MusicTheme.Play();

@@ -103,6 +103,7 @@ public class MenuController : MonoBehaviour
             MenuPlayers[PlayersNumber].CpuButton.gameObject.SetActive(false);
             MenuPlayers[PlayersNumber].PlayerButton.interactable = false;
             MenuPlayers[PlayersNumber].CpuButton.interactable = true;
+            MenuPlayers[PlayersNumber].CPU = false;
         }
 
         // Keeps the count between 1 and MenuPlayers.Length, which guards the index use above.

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -12,14 +13,14 @@ public class PlayerScoresSlotContainer : MonoBehaviour
     public Image[] PlayerBoxesNumbers = new Image[5];
 
     /// <summary>
-    /// Shows Number with one sprite per digit, least significant first: 42 becomes "42000", so
-    /// image 0 gets 4, image 1 gets 2, and images 2 to 4 are cleared.
+    /// Shows Number with one sprite per digit, least significant first: 42 becomes "24000", so
+    /// image 0 gets 2, image 1 gets 4, and images 2 to 4 are cleared.
     /// </summary>
     public void NumberToImage(int Number, Sprite[] BoxNumbers)
     {
         if (Number > 0)
         {
-            string n = Number.ToString();
+            string n = string.Concat(Number.ToString().Reverse());
             Debug.Log("Number: " + Number + ", For: " + (5 - Number.ToString().Length));
             Debug.Log("Text number: " + n + ", Lenght: " + n.Length);
             string t = string.Empty;

@@ -43,6 +43,15 @@ public class MenuTests
     }
 
     [Fact]
+    public void ARemovedCpuSlotComesBackAsHuman()
+    {
+        Start("click PlusPlayers", "click Cpu3", "click MinusPlayers", "click PlusPlayers");
+        Assert.Equal("Players: 3\nCPU: 0", Text("InfoText"));
+        Assert.False(Menu.MenuPlayers[2].CPU);
+        Assert.False(Find<Button>("Player3").interactable);
+    }
+
+    [Fact]
     public void HeldGridButtonsRepeatAndStopAtTheBound()
     {
         Start("hold PlusGrid 3");

@@ -41,6 +41,40 @@ public class OptionsTests
     }
 
     [Fact]
+    public void MusicBackOnAfterAOneClipThemePlaysNoOldIntro()
+    {
+        Start(Seq(ToGame(3), "click Pause", "click Quit", "wait 1.5", "click OptionsButton", "click BGMOff"));
+        string log = More("click BGMOn");
+        Assert.DoesNotContain("InGameIntro", log);
+        Assert.Contains("MusicTheme plays MenuTheme", log);
+    }
+
+    [Fact]
+    public void FullscreenTurnsOffAndOnOnThisPlatform()
+    {
+        Start("wait 1", "click OptionsButton");
+        AudioController ac = Audio;
+        Assert.True(ac.Fullscreen.IsOn);
+        Assert.Contains("[display] fullscreen off", More("click FullscreenOff"));
+        Assert.False(Screen.fullScreen);
+        Assert.False(ac.Fullscreen.IsOn);
+        More("click FullscreenOn");
+        Assert.True(Screen.fullScreen);
+        Assert.True(ac.Fullscreen.IsOn);
+    }
+
+    [Fact]
+    public void ResolutionMovesThroughTheModesAndApplies()
+    {
+        Start("wait 1", "click OptionsButton", "click ResolutionRight");
+        AudioController ac = Audio;
+        Assert.Equal("1600x900 - 60Hz", ac.Resolution.InfoText.text);
+        More("click ResolutionApply");
+        Assert.Equal((1600, 900), (Screen.width, Screen.height));
+        Assert.Equal("1600x900 - 60Hz", ac.Resolution.InfoText.text);
+    }
+
+    [Fact]
     public void VolumeSlidersSetTheVolumeAndShowThePercentage()
     {
         Start("wait 1", "click OptionsButton", "slide BGMSlider 80", "slide SFXSlider 25");

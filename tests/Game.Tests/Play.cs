@@ -8,7 +8,7 @@ using UnityEngine.UI;
 static class Play
 {
     /// <summary>Starts the game anew and runs the commands; returns what was printed.</summary>
-    public static string Start(params string[] commands) => Run(Scenes.Start, commands);
+    public static string Start(params string[] commands) => Run(() => Scenes.Start(), commands);
 
     /// <summary>Runs more commands in the running game; returns what was printed.</summary>
     public static string More(params string[] commands) => Run(() => { }, commands);

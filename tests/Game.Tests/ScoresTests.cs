@@ -27,6 +27,18 @@ public class ScoresTests
     }
 
     [Fact]
+    public void BoxCountsAreDrawnUnitsFirst()
+    {
+        Start(Seq(ToGame(2), Wire(0, 0, 1, 0), Wire(0, 1, 1, 1), Wire(0, 0, 0, 1)));
+        Game.Players[0].PlayerBoxes = 10;
+        Game.Players[1].PlayerBoxes = 41;
+        More(Seq(Wire(1, 0, 1, 1), "wait 1.3", "down", "up", "wait 1"));
+        PlayerScoresSlotContainer[] slots = All<PlayerScoresSlotContainer>();
+        Assert.Equal(new[] { "BoxNumber2", "BoxNumber4", null, null, null }, slots[0].PlayerBoxesNumbers.Select(i => i.sprite?.name));
+        Assert.Equal(new[] { "BoxNumber0", "BoxNumber1", null, null, null }, slots[1].PlayerBoxesNumbers.Select(i => i.sprite?.name));
+    }
+
+    [Fact]
     public void NextAndBackMoveBetweenTheResultsAndThePlayAgainScreen()
     {
         Start(ToScores(1.6));
