@@ -127,3 +127,69 @@ public class GameTests
         Assert.Same(ac, Audio);
     }
 }
+
+public class GameRulesTests
+{
+    [Fact]
+    public void AWireOnTheBorderClosesOnlyItsOneBox()
+    {
+        string log = Start(Seq(ToGame(3), Wire(1, 2, 2, 2), Wire(1, 1, 2, 1), Wire(1, 1, 1, 2), Wire(2, 1, 2, 2, 0.1)));
+        Assert.Equal(1, Game.Players[1].PlayerBoxes);
+        Assert.Single(All<SpriteRenderer>(), r => r.sprite?.name == "BlueBox");
+        Assert.DoesNotContain("Exception", log);
+    }
+
+    [Fact]
+    public void OneWireClosesTwoBoxesAtOnce()
+    {
+        string log = Start(Seq(ToGame(3), Wire(0, 0, 1, 0), Wire(0, 0, 0, 1), Wire(0, 1, 1, 1),
+            Wire(1, 0, 2, 0), Wire(2, 0, 2, 1), Wire(1, 1, 2, 1), Wire(1, 0, 1, 1, 0.1)));
+        Assert.Equal(2, Game.Players[0].PlayerBoxes);
+        Assert.Equal(2, All<SpriteRenderer>().Count(r => r.sprite?.name == "RedBox"));
+        Assert.Contains("plays CreateBoxes", log);
+        Assert.True(Game.CanControl);
+    }
+
+    [Fact]
+    public void ADrawnWireIsRefusedAndAReleaseOverNoDotDrawsNothing()
+    {
+        Start(Seq(ToGame(3), Wire(0, 0, 1, 0), "point 1 0", "down", "point 0 0"));
+        Assert.NotNull(Find<SpriteRenderer>("RestrictedPoint(Clone)"));
+        string log = More("up", "point 1 1", "down", "point 2 1", "mouse 1900 1000", "up", "wait 0.1");
+        Assert.Equal(1, Drawn(Game));
+        Assert.Equal(2, log.Split("plays DeselectWireClip").Length - 1);
+        Assert.True(Game.CanControl);
+    }
+
+    [Fact]
+    public void TiedBoxCountsShareARankAndSkipTheNext()
+    {
+        TiedMatch();
+        Assert.Equal(new[] { 0, 0, 2 }, Game.Players.Select(p => p.PlayerScore));
+        Assert.Equal("PlayerScoreNumber2", Game.Players[2].PlayerSlot.PlayerIconNumber.sprite.name);
+    }
+
+    [Fact]
+    public void ZoomStepsAndPanningFollowTheGridSize()
+    {
+        Start(ToGame(10));
+        Assert.Equal((2, 2, 11f), (Game.ZoomLevel, Game.ZoomMaxLevel, Game.MainCamera.orthographicSize));
+        float x = Game.MainCamera.transform.position.x;
+        More("key RightArrow 0.5");
+        Assert.Equal(x, Game.MainCamera.transform.position.x);
+        Start(ToGame(30));
+        Assert.Equal((5, 6, 26f), (Game.ZoomLevel, Game.ZoomMaxLevel, Game.MainCamera.orthographicSize));
+        x = Game.MainCamera.transform.position.x;
+        More("key RightArrow 0.5");
+        Assert.True(Game.MainCamera.transform.position.x > x);
+    }
+
+    [Fact]
+    public void PanningStopsAtTheGridsEdge()
+    {
+        Start(Seq(ToGame(12), "click PlusZoom", "click PlusZoom", "key LeftArrow 20", "hold UpArrow 20"));
+        Camera camera = Game.MainCamera;
+        Assert.Equal(-13 + 7 * camera.aspect, camera.transform.position.x, 3);
+        Assert.Equal(6, camera.transform.position.y, 3);
+    }
+}

@@ -74,3 +74,43 @@ public class MenuTests
         Assert.Equal(3, All<PlayerSlotContainer>().Length);
     }
 }
+
+public class MenuRulesTests
+{
+    [Fact]
+    public void AHeldPlusStopsAtTheGridCap()
+    {
+        Start();
+        Menu.GridSize = 99997;
+        More("hold PlusGrid 6");
+        Assert.Equal(99999, Menu.GridSize);
+        Assert.Equal("99999x99999", Text("GridSizeText"));
+        Assert.False(Find<Button>("PlusGrid").interactable);
+    }
+
+    [Fact]
+    public void OneOrSixPlayersReachTheGame()
+    {
+        Start("click MinusPlayers", "click Start", "wait 1");
+        Assert.Single(Game.Players);
+        Assert.Single(All<PlayerSlotContainer>());
+        Start(Seq(Times(4, "click PlusPlayers"), "click Cpu6", "click Start", "wait 1"));
+        Assert.Equal(6, Game.Players.Count);
+        Assert.Equal(6, All<PlayerSlotContainer>().Length);
+        Assert.True(Game.Players[5].CPU);
+    }
+}
+
+public class HoldingButtonTests
+{
+    [Fact]
+    public void TheRepeatFiresOnPressAndSpeedsUpWhileHeld()
+    {
+        Start("hold PlusGrid 0.02");
+        Assert.Equal(6, Menu.GridSize);
+        More("hold PlusGrid 2");
+        Assert.Equal(8, Menu.GridSize);
+        More("hold PlusGrid 6");
+        Assert.Equal(39, Menu.GridSize);
+    }
+}

@@ -75,6 +75,15 @@ public class OptionsTests
     }
 
     [Fact]
+    public void ResolutionWrapsAroundAtBothEnds()
+    {
+        Start("wait 1", "click OptionsButton", "click ResolutionLeft");
+        Assert.Equal("2560x1440 - 60Hz", Audio.Resolution.InfoText.text);
+        More("click ResolutionRight");
+        Assert.Equal("1280x720 - 60Hz", Audio.Resolution.InfoText.text);
+    }
+
+    [Fact]
     public void VolumeSlidersSetTheVolumeAndShowThePercentage()
     {
         Start("wait 1", "click OptionsButton", "slide BGMSlider 80", "slide SFXSlider 25");

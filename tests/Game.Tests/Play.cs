@@ -47,6 +47,16 @@ static class Play
     public static string[] ToScores(double wait, params string[] menu)
         => Seq(ToGame(2, menu), Square(wait), "wait 1.3", "down", "up", "wait 5");
 
+    /// <summary>Three humans on a 2 x 2 grid; the first takes the box, and the counts end 5, 5 and 3.</summary>
+    public static void TiedMatch()
+    {
+        Start(Seq(ToGame(2, "click PlusPlayers"), Wire(0, 0, 1, 0), Wire(0, 1, 1, 1), Wire(0, 0, 0, 1)));
+        Game.Players[0].PlayerBoxes = 4;
+        Game.Players[1].PlayerBoxes = 5;
+        Game.Players[2].PlayerBoxes = 3;
+        More(Wire(1, 0, 1, 1, 0.1));
+    }
+
     public static T[] All<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>();
 
     public static T Find<T>(string name) where T : Component => All<T>().FirstOrDefault(c => c.name == name);

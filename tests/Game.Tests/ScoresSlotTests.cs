@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -28,5 +29,16 @@ public class ScoresSlotTests
         slot.NumberToImage(0, digits);
         Assert.Same(digits[0], slot.PlayerBoxesNumbers[0].sprite);
         for (int i = 1; i < 5; i++) Assert.Null(slot.PlayerBoxesNumbers[i].sprite);
+    }
+
+    [Theory]
+    [InlineData(105, new[] { 5, 0, 1, -1, -1 })]
+    [InlineData(12345, new[] { 5, 4, 3, 2, 1 })]
+    public void DigitsGoUnitsFirstKeepingInnerZerosAndClearingTheRest(int number, int[] shown)
+    {
+        var slot = Slot();
+        var digits = Digits();
+        slot.NumberToImage(number, digits);
+        Assert.Equal(shown.Select(d => d < 0 ? null : digits[d]), slot.PlayerBoxesNumbers.Select(i => i.sprite));
     }
 }

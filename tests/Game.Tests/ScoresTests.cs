@@ -70,3 +70,23 @@ public class ScoresTests
         Assert.False(Find<Button>("Cpu2").interactable);
     }
 }
+
+public class ScoresRulesTests
+{
+    [Fact]
+    public void EqualRanksSlideInTogetherAndTheLastGroupFromTheOtherSide()
+    {
+        TiedMatch();
+        More("wait 1.3", "down", "up", "wait 0.6");
+        PlayerScoresSlotContainer[] slots = All<PlayerScoresSlotContainer>();
+        float X(int i) => slots[i].GetComponent<RectTransform>().anchoredPosition.x;
+        Assert.Equal(X(0), X(1));
+        Assert.InRange(X(0), 1, 1919);
+        Assert.Equal(1920, X(2));
+        More("wait 1");
+        Assert.Equal(0, X(0));
+        Assert.InRange(X(2), -1919, -1);
+        More("wait 3");
+        Assert.Equal(0, X(2));
+    }
+}
