@@ -60,7 +60,7 @@ namespace UnityEngine
         {
             Input.BeginFrame();
             foreach (MonoBehaviour b in Behaviours(false))
-                if (!b.Started && b.Alive && b.enabled && b.gameObject.activeInHierarchy) { b.Started = true; Send(b, "Start"); }
+                if (!b.Started) { b.Started = true; Send(b, "Start"); }
             foreach (MonoBehaviour b in Behaviours(true)) Send(b, "FixedUpdate");
             MouseMessages();
             foreach (MonoBehaviour b in Behaviours(true)) Send(b, "Update");

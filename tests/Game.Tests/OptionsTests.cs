@@ -10,6 +10,7 @@ public class OptionsTests
         Start("wait 1", "click OptionsButton");
         AudioController ac = Audio;
         Assert.True(ac.OptionsMenu.gameObject.activeSelf);
+        Assert.True(ac.OptionsMenu.GetBool("MenuOpen"));
         Assert.True(ac.OnMenu);
         Assert.True(ac.BGM.Buttons.IsOn);
         Assert.True(ac.SFX.Buttons.IsOn);
@@ -18,6 +19,7 @@ public class OptionsTests
         Assert.Equal("1920x1080 - 60Hz", ac.Resolution.InfoText.text);
         More("click OptionsClose", "wait 0.3");
         Assert.False(ac.OptionsMenu.gameObject.activeSelf);
+        Assert.False(ac.OptionsMenu.GetBool("MenuOpen"));
         Assert.False(ac.OnMenu);
     }
 
