@@ -142,17 +142,13 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 foreach (Transform t in go.transform.Children.ToList()) Kill(t.gameObject);
-                foreach (Component c in go.Components)
-                {
-                    if (c is MonoBehaviour b) StopCoroutines(x => x.Owner == b);
-                    c.Destroyed = true;
-                }
+                // A destroyed behaviour's coroutines end at their next resume (Resume checks Alive).
+                foreach (Component c in go.Components) c.Destroyed = true;
                 go.transform.Parent?.Children.Remove(go.transform);
                 go.Destroyed = true;
             }
             else if (obj is Component c)
             {
-                if (c is MonoBehaviour b) StopCoroutines(x => x.Owner == b);
                 c.Go?.Components.Remove(c);
                 c.Destroyed = true;
             }
