@@ -236,6 +236,12 @@ public class ScoresController : MonoBehaviour
 
                 mc.GridSize = GridSize;
 
+                // Same bounds as AddOrRemovePlayers and ChangeGridSize.
+                mc.MinusPlayersButton.interactable = Players.Count > 1;
+                mc.PlusPlayersButton.interactable = Players.Count < mc.MenuPlayers.Length;
+                mc.PlusGridButton.interactable = GridSize < 99999;
+                mc.MinusGridButton.interactable = GridSize > 2;
+
                 break;
 
             case 1:

@@ -66,6 +66,7 @@ public class ScoresTests
         Assert.Equal(2, mc.GridSize);
         Assert.Equal(new[] { false, true }, mc.MenuPlayers.Take(mc.PlayersNumber).Select(p => p.CPU));
         Assert.Equal("Players: 2\nCPU: 1", Text("InfoText"));
+        Assert.Contains("MinusGrid takes no click", More("click MinusGrid"));
         Assert.Equal("2x2", Text("GridSizeText"));
         Assert.False(Find<Button>("Cpu2").interactable);
     }
