@@ -46,11 +46,11 @@ public static class Scenes
         Transform root = ac.transform;
         ac.MusicIntro = Add<AudioSource>("MusicIntro", root);
         ac.MusicTheme = Add<AudioSource>("MusicTheme", root);
+        ac.MusicTheme.loop = true;
         ac.SoundEffect = Add<AudioSource>("SoundEffect", root);
         Placeholders(ac);
         ac.GlobalCanvas = Add<Canvas>("GlobalCanvas", root);
         Transform canvas = ac.GlobalCanvas.transform;
-        canvas.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
         ac.HandCursor = Img("HandCursor", canvas, false);
         ac.OptionsButton = Btn("OptionsButton", canvas, () => ac.ChangeToOptionsMenu(true));
         ac.RaycastImage = Img("RaycastImage", canvas, false);
@@ -87,6 +87,7 @@ public static class Scenes
     {
         Slider slider = Add<Slider>(name + "Slider", parent);
         slider.maxValue = 100;
+        slider.wholeNumbers = true;
         slider.onValueChanged.AddListener(value => ac.ChangeOptionSlider(option));
         return new AudioController.OptionsPercentageSlot
         {

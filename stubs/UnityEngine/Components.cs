@@ -36,9 +36,8 @@ namespace UnityEngine
 
     public class LineRenderer : Behaviour
     {
-        public Vector3[] Positions = new Vector3[2];
-
-        public void SetPosition(int index, Vector3 position) => Positions[index] = position;
+        /// <summary>Nothing is drawn.</summary>
+        public void SetPosition(int index, Vector3 position) { }
     }
 
     public class BoxCollider2D : Behaviour
@@ -63,6 +62,8 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1;
+        /// <summary>A source that does not loop stops at the end of its clip.</summary>
+        public bool loop;
         AudioClip playing;
         double from, until;
 
@@ -80,9 +81,9 @@ namespace UnityEngine
             Console.WriteLine($"[audio] {name} plays {c.name}{(once ? " once" : "")} at volume {volume}{(delay > 0 ? $" after {delay}s" : "")}");
         }
 
-        public void Play() => Begin(clip, 0, false);
+        public void Play() => Begin(clip, 0, !loop);
 
-        public void PlayDelayed(float delay) => Begin(clip, delay, false);
+        public void PlayDelayed(float delay) => Begin(clip, delay, !loop);
 
         public void PlayOneShot(AudioClip c) => Begin(c, 0, true);
 

@@ -25,8 +25,6 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) => !(a == b);
 
-        public static implicit operator bool(Object o) => !IsNull(o);
-
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
         public static T Instantiate<T>(T original) where T : Object => Engine.Clone(original, null, false, default);
@@ -66,14 +64,13 @@ namespace UnityEngine
 
         public Transform transform { get; internal set; }
 
-        public GameObject(string name = "GameObject", params Type[] components)
+        public GameObject(string name = "GameObject")
         {
             this.name = name;
             Scene = Engine.CurrentScene;
             transform = new Transform();
             Attach(transform);
             if (Scene != Engine.Asset) Engine.Live.Add(this);
-            foreach (Type t in components) AddComponent(t);
         }
 
         internal GameObject(string name, int scene)
@@ -157,7 +154,7 @@ namespace UnityEngine
 
         public Transform transform => Go?.transform;
 
-        public override string name { get => Go?.name; set => Go.name = value; }
+        public override string name { get => Go?.name; }
 
         public T GetComponent<T>() => Go.GetComponent<T>();
 
@@ -194,13 +191,15 @@ namespace UnityEngine
 
         public Vector3 localPosition { get => local; set => local = value; }
 
+        /// <summary>A canvas overlays the screen: it stays at the screen's centre, whatever its size.</summary>
         public Vector3 position
         {
-            get => Parent is null ? local : Parent.position + local;
+            get => Go?.GetComponent<Canvas>() is not null ? new Vector3(Screen.width / 2f, Screen.height / 2f, 0)
+                : Parent is null ? local : Parent.position + local;
             set => local = Parent is null ? value : value - Parent.position;
         }
 
-        public Transform parent { get => Parent; set => SetParent(value); }
+        public Transform parent => Parent;
 
         public Transform root => Parent is null ? this : Parent.root;
 
@@ -208,13 +207,12 @@ namespace UnityEngine
 
         public Transform GetChild(int index) => Children[index];
 
-        public void SetParent(Transform p, bool worldPositionStays = true)
+        /// <summary>Keeps the local position: every caller passes worldPositionStays false.</summary>
+        public void SetParent(Transform p, bool worldPositionStays)
         {
-            Vector3 world = position;
             Parent?.Children.Remove(this);
             Parent = p;
             p?.Children.Add(this);
-            if (worldPositionStays) position = world;
         }
 
         internal void Take(Transform old)

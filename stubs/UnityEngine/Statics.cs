@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, Escape, Tab, F1, Plus, Minus, KeypadPlus, KeypadMinus, LeftArrow, RightArrow, UpArrow, DownArrow, A, D, W, S }
+    public enum KeyCode { Escape, Tab, F1, Plus, Minus, KeypadPlus, KeypadMinus, LeftArrow, RightArrow, UpArrow, DownArrow, A, D, W, S }
 
     public static class Input
     {
@@ -66,8 +66,6 @@ namespace UnityEngine
         public static float deltaTime => 0.02f;
 
         public static float fixedDeltaTime => 0.02f;
-
-        public static float time => (float)Engine.Now;
     }
 
     public struct Resolution
@@ -135,8 +133,6 @@ namespace UnityEngine
         public static void Log(object message) => Console.WriteLine(message);
 
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
-
-        public static void LogError(object message) => Console.WriteLine("Error: " + message);
 
         public static void Break() => Console.WriteLine("[engine] Debug.Break: the engine would pause here");
     }

@@ -88,7 +88,6 @@ namespace UnityEngine.UI
         public Sprite pressedSprite;
     }
 
-    [RequireComponent(typeof(RectTransform))]
     public class Selectable : Behaviour
     {
         public bool interactable = true;
@@ -105,6 +104,7 @@ namespace UnityEngine.UI
     {
         [SerializeField] float m_Value;
         public float minValue = 0, maxValue = 1;
+        public bool wholeNumbers;
         public UnityEvent<float> onValueChanged = new UnityEvent<float>();
 
         /// <summary>Setting the value, from code too, fires onValueChanged when it changes.</summary>
@@ -113,7 +113,7 @@ namespace UnityEngine.UI
             get => m_Value;
             set
             {
-                float v = Mathf.Clamp(value, minValue, maxValue);
+                float v = Mathf.Clamp(wholeNumbers ? MathF.Round(value) : value, minValue, maxValue);
                 if (v == m_Value) return;
                 m_Value = v;
                 onValueChanged.Invoke(v);

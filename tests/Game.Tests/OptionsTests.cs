@@ -33,13 +33,15 @@ public class OptionsTests
         Assert.False(ac.BGM.ValueSlider.interactable);
         log = More("click BGMOn");
         Assert.True(ac.BGM.ValueSlider.interactable);
-        Assert.Matches(@"MusicIntro plays InGameIntro at[^\n]*\n(.*\n)*.*MusicTheme plays InGameTheme at volume 0.5 after 3s", log);
+        Assert.Matches(@"MusicIntro plays InGameIntro once at[^\n]*\n(.*\n)*.*MusicTheme plays InGameTheme at volume 0.5 after 3s", log);
         More("click SFXOff", "click OptionsClose", "wait 0.3");
         Assert.False(ac.SFX.ValueSlider.interactable);
         log = More(Wire(0, 0, 1, 0));
         Assert.DoesNotContain("SoundEffect plays", log);
         More("click OptionsButton", "click SFXOn", "click OptionsClose", "wait 0.3");
         Assert.Contains("SoundEffect plays SelectWireClip", More(Wire(0, 1, 1, 1)));
+        Assert.False(ac.MusicIntro.isPlaying);
+        Assert.True(ac.MusicTheme.isPlaying);
     }
 
     [Fact]
@@ -88,13 +90,15 @@ public class OptionsTests
     [Fact]
     public void VolumeSlidersSetTheVolumeAndShowThePercentage()
     {
-        Start("wait 1", "click OptionsButton", "slide BGMSlider 80", "slide SFXSlider 25");
+        Start("wait 1", "click OptionsButton", "slide BGMSlider 30", "slide SFXSlider 25");
         AudioController ac = Audio;
-        Assert.Equal(0.8f, ac.MusicIntro.volume, 3);
-        Assert.Equal(0.8f, ac.MusicTheme.volume, 3);
-        Assert.Equal("80%", ac.BGM.PercentageText.text);
+        Assert.Equal(0.3f, ac.MusicIntro.volume, 3);
+        Assert.Equal(0.3f, ac.MusicTheme.volume, 3);
+        Assert.Equal("30%", ac.BGM.PercentageText.text);
         Assert.Equal(0.25f, ac.SoundEffect.volume, 3);
         Assert.Equal("25%", ac.SFX.PercentageText.text);
+        More("click OptionsClose", "wait 0.3", "click OptionsButton");
+        Assert.Equal("30%", ac.BGM.PercentageText.text);
     }
 
     [Fact]
@@ -123,6 +127,8 @@ public class OptionsTests
         Assert.True(Cursor.visible);
         More("mouse 100 100", "down");
         Assert.Equal("LeftHandCursor", ac.HandCursor.sprite.name);
+        More("up", "click OptionsButton", "click ResolutionRight", "click ResolutionLeft", "click ResolutionApply", "click OptionsClose", "wait 0.3", "mouse 700 500", "down");
+        Assert.Equal((1280, "RightHandCursor"), (Screen.width, ac.HandCursor.sprite.name));
     }
 
     [Fact]
