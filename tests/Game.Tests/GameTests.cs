@@ -9,14 +9,15 @@ public class GameTests
     [Fact]
     public void SetupMakesTheGridNamesInfoClockMusicAndTheFirstTurn()
     {
+        System.DateTime before = System.DateTime.Now;
         string log = Start("click Cpu2", "click Start", "wait 1.2");
+        System.DateTime after = System.DateTime.Now;
         GameController gc = Game;
         Assert.Equal(25, gc.Points.Length);
         Assert.Equal(40, gc.HorizontalWires.Length + gc.VerticalWires.Length);
         Assert.Equal(new[] { "Player 1", "CPU0" }, gc.Players.Select(p => p.PlayerSlot.PlayerName.text));
         Assert.Equal("Players: 2\nCPU's: 1\n\nZoom: 1/1\n\nGrid size: \n5x5", gc.Info.text);
-        Assert.Matches(@"^\d\d$", gc.HourDigit.text);
-        Assert.Matches(@"^\d\d$", gc.MinuteDigit.text);
+        Assert.Contains(gc.HourDigit.text + ":" + gc.MinuteDigit.text, new[] { before.ToString("HH:mm"), after.ToString("HH:mm") });
         Assert.Matches(@"MusicIntro plays InGameIntro once[^\n]*\n(.*\n)*.*MusicTheme plays InGameTheme at volume 0.5 after 3s", log);
         Assert.True(gc.NewPlayerSlot.gameObject.activeSelf);
         Assert.Equal("Player 1", Text("NewPlayerName"));
@@ -57,8 +58,9 @@ public class GameTests
     [Fact]
     public void ACpuDrawsFreeWiresAgainWhileItClosesBoxes()
     {
-        Start(Seq(ToGame(3, "click Cpu1", "click MinusPlayers"), "wait 30"));
+        string log = Start(Seq(ToGame(3, "click Cpu1", "click MinusPlayers"), "wait 30"));
         GameController gc = Game;
+        Assert.Contains("plays CpuTurnClip", log);
         Assert.Equal(12, Drawn(gc));
         Assert.Equal(4, gc.Players[0].PlayerBoxes);
         Assert.True(gc.GameOverAnim.gameObject.activeSelf);

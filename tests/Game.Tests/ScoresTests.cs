@@ -24,6 +24,8 @@ public class ScoresTests
         More("wait 3");
         Assert.All(slots, s => Assert.Equal(0, s.GetComponent<RectTransform>().anchoredPosition.x));
         Assert.True(Scores.NextButton.interactable);
+        Start(ToScores(1.6, "click PlusPlayers"));
+        Assert.All(All<PlayerScoresSlotContainer>(), s => Assert.Equal("BigSlot(Clone)", s.name));
     }
 
     [Fact]
