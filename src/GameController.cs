@@ -689,7 +689,7 @@ public class GameController : MonoBehaviour
         }
         WaitTime = 0;
         NewPlayerSlot.gameObject.SetActive(false);
-        StopCoroutine(CpuShadowAnim());
+        StopCoroutine("CpuShadowAnim");
         if (!Players[PlayerTurn].CPU)
         {
             CanControl = true;
@@ -759,7 +759,7 @@ public class GameController : MonoBehaviour
                 SelectedShadow.gameObject.SetActive(false);
                 ac.PlayEffect(SelectWireClip);
                 float CpuTimeAnim = 0;
-                StartCoroutine(CpuShadowAnim());
+                StartCoroutine("CpuShadowAnim");
                 Debug.Log($"DWT: {DefaultWireTemp}" +
                     $"PS: {PressedShadow}" +
                     $"SS: {SelectedShadow}");
@@ -768,7 +768,7 @@ public class GameController : MonoBehaviour
                 // s. The pressed shadow appears at 0.05 s and the selected shadow at 0.15 s.
                 while (CpuTimeAnim < 0.2f)
                 {
-                    if (ac.OnMenu)
+                    while (ac.OnMenu)
                     {
                         yield return null;
                     }
@@ -820,14 +820,13 @@ public class GameController : MonoBehaviour
         }
     }
     /// <summary>
-    /// Colours the CPU's shadows until both are destroyed. The colour comes from the previous index
-    /// because PlayerTurn may already have advanced when this frame runs.
+    /// Colours the CPU's shadows with the colour of the CPU whose turn it is until both are destroyed.
     /// </summary>
     IEnumerator CpuShadowAnim()
     {
         while (PressedShadow != null || SelectedShadow != null)
         {
-            int PlayerTempTurn = PlayerTurn - 1;
+            int PlayerTempTurn = PlayerTurn;
             if (PlayerTempTurn < 0) PlayerTempTurn = Players.Count - 1;
             PressedShadow.color = GetPlayerColor(PlayerTempTurn);
             SelectedShadow.color = GetPlayerColor(PlayerTempTurn);
@@ -913,7 +912,7 @@ public class GameController : MonoBehaviour
         -GridSize - 1 + (MainCamera.orthographicSize * MainCamera.aspect), GridSize + 1 + (MainCamera.orthographicSize * MainCamera.aspect) - (MainCamera.orthographicSize * 2)),
         Mathf.Clamp(MainCamera.transform.position.y + FrameMove.y * CameraSpeed, -GridSize + MainCamera.orthographicSize - 1, GridSize - MainCamera.orthographicSize + 1),
         -20);
-            MovedCamera = MainCamera.transform.position - TempMovedCamera;
+            MovedCamera += (Vector2)(MainCamera.transform.position - TempMovedCamera);
             yield return null;
             TotalAxis = MovingCameraNewState == MovingCameraStates.MovingWithKeys ? KeyAxis : ButtonAxis;
         }
@@ -1008,8 +1007,8 @@ public class GameController : MonoBehaviour
                 DownArrowButton.interactable = false; LeftArrowButton.interactable = false;
             }
         }
-        // The position is rebuilt from MovedCamera, the last frame's pan delta, and then clamped
-        // to the new view size.
+        // The position is rebuilt from MovedCamera, the whole pan away from the default view, and
+        // then clamped to the new view size.
         MainCamera.transform.position = new Vector3(Mathf.Clamp(MovedCamera.x + (MainCamera.orthographicSize * MainCamera.aspect) - MainCamera.orthographicSize,
         -GridSize - 1 + (MainCamera.orthographicSize * MainCamera.aspect),
         GridSize + 1 + (MainCamera.orthographicSize * MainCamera.aspect) - (MainCamera.orthographicSize * 2)),
@@ -1031,10 +1030,10 @@ public class GameController : MonoBehaviour
     public void ChangeToPause(bool Pause)
     {
         ac.PlayEffect(ac.SelectButton);
-        if (Pause)
+        if (Pause && PlayerTurn >= 0)
         {
-            // The pause banner names the current player. It relies on PlayerTurn already being
-            // valid, which holds once the first NewTurn has run.
+            // The pause banner names the current player. Before the first NewTurn has run there is
+            // none yet, and the banner is left as it is.
             PlayerPauseSlotImage.sprite = Players[PlayerTurn].PlayerSlot.PlayerIcon.sprite;
             PlayerPauseText.text = $"{Players[PlayerTurn].PlayerSlot.PlayerName.text} has paused the game.";
         }

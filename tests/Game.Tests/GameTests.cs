@@ -92,6 +92,10 @@ public class GameTests
         Assert.InRange(camera.position.x, x + 0.4f, x + 0.6f);
         More("hold UpArrow 0.5");
         Assert.True(camera.position.y > y);
+        float panX = camera.position.x - x, panY = camera.position.y;
+        More("click PlusZoom");
+        Assert.Equal(7 * Game.MainCamera.aspect - 7 + panX, camera.position.x, 3);
+        Assert.Equal(panY, camera.position.y, 3);
     }
 
     [Fact]
