@@ -827,7 +827,6 @@ public class GameController : MonoBehaviour
         while (PressedShadow != null || SelectedShadow != null)
         {
             int PlayerTempTurn = PlayerTurn;
-            if (PlayerTempTurn < 0) PlayerTempTurn = Players.Count - 1;
             PressedShadow.color = GetPlayerColor(PlayerTempTurn);
             SelectedShadow.color = GetPlayerColor(PlayerTempTurn);
             yield return null;
