@@ -205,8 +205,8 @@ public class AudioController : MonoBehaviour
         HandCursor.transform.position = Input.mousePosition;
         // The sprite is picked from which side of the canvas centre the press lands on: a positive
         // local x gives the right hand, otherwise the left.
-        bool HandCursorMultiplier = HandCursor.transform.GetComponent<RectTransform>().localPosition.x > 0;
-        HandCursor.sprite = HandCursorMultiplier ? RightHandCursor : LeftHandCursor;
+        bool PressedOnRight = HandCursor.rectTransform.localPosition.x > 0;
+        HandCursor.sprite = PressedOnRight ? RightHandCursor : LeftHandCursor;
         // Runs once per frame while the left button is held, then hides the hand and brings back
         // the system cursor. A new press starts another coroutine alongside this one.
         while (Input.GetMouseButton(0))
@@ -221,17 +221,14 @@ public class AudioController : MonoBehaviour
 
     public void ShowTransition(TransitionTypes TransitionType)
     {
-        // The new Animator is replaced at once by the instantiated copy; each call leaves a new
-        // transition object in the scene, which this overload never destroys.
-        Animator TempAnim = new Animator();
-        TempAnim = Instantiate(TriangleTransitionAnim);
+        // Each call leaves a new transition object in the scene, which this overload never
+        // destroys.
+        Animator TempAnim = Instantiate(TriangleTransitionAnim);
         switch (TransitionType)
         {
             case TransitionTypes.TriangleFade:
             case TransitionTypes.TriangleShow:
-                // TriangleFade is enum value 0, so any other value reaching this branch is
-                // TriangleShow.
-                TempAnim.Play((int)TransitionType == 0 ? "TriangleTransitionFade" : "TriangleTransitionShow");
+                TempAnim.Play(TransitionType == TransitionTypes.TriangleFade ? "TriangleTransitionFade" : "TriangleTransitionShow");
                 break;
             case TransitionTypes.NormalFade:
                 TempAnim.Play("NormalTransitionFade");
@@ -245,13 +242,12 @@ public class AudioController : MonoBehaviour
     /// </summary>
     public void ShowTransition(TransitionTypes TransitionType, float DestroyTime)
     {
-        Animator TempAnim = new Animator();
-        TempAnim = Instantiate(TriangleTransitionAnim);
+        Animator TempAnim = Instantiate(TriangleTransitionAnim);
         switch (TransitionType)
         {
             case TransitionTypes.TriangleFade:
             case TransitionTypes.TriangleShow:
-                TempAnim.Play((int)TransitionType == 0 ? "TriangleTransitionFadeAnim" : "TriangleTransitionShowAnim");
+                TempAnim.Play(TransitionType == TransitionTypes.TriangleFade ? "TriangleTransitionFadeAnim" : "TriangleTransitionShowAnim");
                 break;
             case TransitionTypes.NormalFade:
                 TempAnim.Play("NormalTransitionFade");
