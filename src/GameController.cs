@@ -140,7 +140,7 @@ public class GameController : MonoBehaviour
         {
             Debug.Log($"i: {i}, CPU: {Players[i].CPU}, PlayerC: {Players.Count}");
             Players[i].PlayerNumber = i;
-            PlayerSlotContainer PlayerSlot = Players[i].PlayerSlot.GetComponent<PlayerSlotContainer>();
+            PlayerSlotContainer PlayerSlot = Players[i].PlayerSlot;
             if (!Players[i].CPU)
             {
                 // A human slot left on the placeholder text or left empty gets a default "Player
@@ -261,21 +261,21 @@ public class GameController : MonoBehaviour
         DefaultWireTemp = Instantiate(DefaultWirePrefab, PressedPoint.transform.position, new Quaternion());
         DefaultWireTemp.SetPosition(0, MainCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 80)));
         PressedShadow = Instantiate(ShadowPrefab, PressedPoint.transform.position, new Quaternion(), PressedPoint.transform);
-        Vector2Int PointPos = new Vector2Int();
+        Vector2Int PressedPointPos = new Vector2Int();
         for (int x = 0; x < GridSize; x++)
         {
             for (int y = 0; y < GridSize; y++)
             {
                 if (PressedPoint == Points[x, y])
                 {
-                    PointPos = new Vector2Int(x, y);
+                    PressedPointPos = new Vector2Int(x, y);
                 }
             }
         }
         ac.PlayEffect(SelectWireClip);
         SelectedPointTypes SelectedPointType = SelectedPointTypes.ToDeterminate;
-        SpriteRenderer RestrictedPointTemp = new SpriteRenderer();
-        Vector2Int FinalPressedPointPos = new Vector2Int();
+        SpriteRenderer RestrictedPointTemp = null;
+        Vector2Int SelectedPointPos = new Vector2Int();
         while (Input.GetMouseButton(0)) //피시
         {
             Vector3 MousePosition = MainCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 80));
@@ -294,18 +294,18 @@ public class GameController : MonoBehaviour
                     {
                         // Clamping at the border makes an out-of-range neighbour collapse onto the
                         // pressed dot itself, which cannot equal a different SelectedPoint.
-                        int NewPointAxisX = Mathf.Clamp(PointPos.x + AxisPoint.x, 0, GridSize - 1);
-                        int NewPointAxisY = Mathf.Clamp(PointPos.y + AxisPoint.y, 0, GridSize - 1);
+                        int NewPointAxisX = Mathf.Clamp(PressedPointPos.x + AxisPoint.x, 0, GridSize - 1);
+                        int NewPointAxisY = Mathf.Clamp(PressedPointPos.y + AxisPoint.y, 0, GridSize - 1);
                         if (Points[NewPointAxisX, NewPointAxisY] == SelectedPoint)
                         {
                             SelectedPointType = SelectedPointTypes.Compatible;
-                            FinalPressedPointPos = new Vector2Int(NewPointAxisX, NewPointAxisY);
+                            SelectedPointPos = new Vector2Int(NewPointAxisX, NewPointAxisY);
                         }
                     }
                     Debug.Log(SelectedPointType);
                     if (SelectedPointType == SelectedPointTypes.ToDeterminate ||
                         (SelectedPointType == SelectedPointTypes.Compatible &&
-                        CheckOrWriteWires(FinalPressedPointPos, PointPos, true) == CheckWiresResult.WireCannotWrite))
+                        CheckOrWriteWires(SelectedPointPos, PressedPointPos, true) == CheckWiresResult.WireCannotWrite))
                     {
                         SelectedPointType = SelectedPointTypes.NotCompatible;
                     }
@@ -319,14 +319,14 @@ public class GameController : MonoBehaviour
                 {
                     // The restricted marker is placed halfway between the drag origin and the
                     // pointer.
-                    RestrictedPointTemp.transform.position = (MousePosition + Points[PointPos.x, PointPos.y].transform.position) / 2;
+                    RestrictedPointTemp.transform.position = (MousePosition + Points[PressedPointPos.x, PressedPointPos.y].transform.position) / 2;
                 }
             }
             else if(SelectedPoint == null && SelectedShadow != null)
             {
                 Destroy(SelectedShadow.gameObject);
                 SelectedPointType = SelectedPointTypes.ToDeterminate;
-                FinalPressedPointPos = new Vector2Int(0, 0);
+                SelectedPointPos = new Vector2Int(0, 0);
                 if(RestrictedPointTemp != null)
                 {
                     Destroy(RestrictedPointTemp.gameObject);
@@ -340,7 +340,7 @@ public class GameController : MonoBehaviour
         if (SelectedShadow != null) { Destroy(SelectedShadow.gameObject); }
         if (SelectedPointType == SelectedPointTypes.Compatible)
         {
-            CheckOrWriteWires(FinalPressedPointPos, PointPos, false);
+            CheckOrWriteWires(SelectedPointPos, PressedPointPos, false);
         }
         else
         {
@@ -367,18 +367,18 @@ public class GameController : MonoBehaviour
     /// map to HorizontalWires[3,2]. An unclaimed wire still carries the default
     /// HorizontalWire/VerticalWire sprite; any other sprite means it is taken.
     /// </summary>
-    CheckWiresResult CheckOrWriteWires(Vector2Int FinalPressedPointPos, Vector2Int PointPos, bool OnlyRead)
+    CheckWiresResult CheckOrWriteWires(Vector2Int SelectedPointPos, Vector2Int PressedPointPos, bool OnlyRead)
     {
-        Debug.LogWarning($"Pressed XY: {PointPos} Selected XY: {FinalPressedPointPos}");
+        Debug.LogWarning($"Pressed XY: {PressedPointPos} Selected XY: {SelectedPointPos}");
         byte newBox = 0;
         // Differing x means the dots share a row. Equal x is treated as vertical without checking
         // that y differs, so both points must already be known neighbours.
-        if (FinalPressedPointPos.x != PointPos.x)     // Compatible Horizontal
+        if (SelectedPointPos.x != PressedPointPos.x)     // Compatible Horizontal
         {
             Debug.LogWarning("Compatible Horizontal");
             int clampedPoint = 0;
-            int sameAxisPoint = FinalPressedPointPos.y;
-            if (FinalPressedPointPos.x < PointPos.x) clampedPoint = PointPos.x; else clampedPoint = FinalPressedPointPos.x;
+            int sameAxisPoint = SelectedPointPos.y;
+            if (SelectedPointPos.x < PressedPointPos.x) clampedPoint = PressedPointPos.x; else clampedPoint = SelectedPointPos.x;
             // With OnlyRead a free wire returns WireCanWrite and nothing changes; without it the
             // wire is painted in the current player's colour and the boxes on either side are
             // tested.
@@ -431,9 +431,9 @@ public class GameController : MonoBehaviour
         else     // Compatible Vertical
         {
             Debug.LogWarning("Compatible Vertical");
-            int sameAxisPoint = FinalPressedPointPos.x;
+            int sameAxisPoint = SelectedPointPos.x;
             int clampedPoint = 0;
-            if (FinalPressedPointPos.y < PointPos.y) clampedPoint = PointPos.y; else clampedPoint = FinalPressedPointPos.y;
+            if (SelectedPointPos.y < PressedPointPos.y) clampedPoint = PressedPointPos.y; else clampedPoint = SelectedPointPos.y;
             if (VerticalWires[sameAxisPoint, clampedPoint - 1].sprite != VerticalWire)
             {
                 return CheckWiresResult.WireCannotWrite;
@@ -511,10 +511,9 @@ public class GameController : MonoBehaviour
                         {
                             if (ScoredPlayers[j].PlayerBoxes > MaxBoxes)
                             {
-                                MaxBoxesPlayers = new List<Score>();
                                 MaxBoxes = ScoredPlayers[j].PlayerBoxes;
                             }
-                            MaxBoxesPlayers = new List<Score>();        // [0]Number [1]Boxes
+                            MaxBoxesPlayers = new List<Score>();
                             Score TempScore = new Score();
                             TempScore.PlayerNumber = j; TempScore.PlayerBoxes = ScoredPlayers[j].PlayerBoxes;
                             MaxBoxesPlayers.Add(TempScore);
@@ -723,16 +722,14 @@ public class GameController : MonoBehaviour
                     }
                 }
                 sbyte RandomAxis = -1;
-                {
-                    // If one orientation has no free wires, the CPU is forced onto the other.
-                    // Otherwise it picks an orientation at random. The random pick is per
-                    // orientation, not per wire, so on uneven boards the lines are not equally
-                    // likely.
-                    if (TempHorWiresPos.Count <= 0)
-                        RandomAxis = 0;
-                    else if (TempVerWiresPos.Count <= 0)
-                        RandomAxis = 1;
-                }
+                // If one orientation has no free wires, the CPU is forced onto the other.
+                // Otherwise it picks an orientation at random. The random pick is per
+                // orientation, not per wire, so on uneven boards the lines are not equally
+                // likely.
+                if (TempHorWiresPos.Count <= 0)
+                    RandomAxis = 0;
+                else if (TempVerWiresPos.Count <= 0)
+                    RandomAxis = 1;
                 if (RandomAxis == -1)
                     RandomAxis = (sbyte)UnityEngine.Random.Range(0, 2);
                 int RandomNum = 0;
@@ -826,9 +823,8 @@ public class GameController : MonoBehaviour
     {
         while (PressedShadow != null || SelectedShadow != null)
         {
-            int PlayerTempTurn = PlayerTurn;
-            PressedShadow.color = GetPlayerColor(PlayerTempTurn);
-            SelectedShadow.color = GetPlayerColor(PlayerTempTurn);
+            PressedShadow.color = GetPlayerColor(PlayerTurn);
+            SelectedShadow.color = GetPlayerColor(PlayerTurn);
             yield return null;
         }
     }
