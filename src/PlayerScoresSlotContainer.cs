@@ -20,21 +20,21 @@ public class PlayerScoresSlotContainer : MonoBehaviour
     {
         if (Number > 0)
         {
-            string n = string.Concat(Number.ToString().Reverse());
+            string Digits = string.Concat(Number.ToString().Reverse());
             Debug.Log("Number: " + Number + ", For: " + (5 - Number.ToString().Length));
-            Debug.Log("Text number: " + n + ", Lenght: " + n.Length);
-            string t = string.Empty;
+            Debug.Log("Text number: " + Digits + ", Lenght: " + Digits.Length);
+            string Padding = string.Empty;
 
             for (int i = 0; i < 5 - Number.ToString().Length; i++)
             {
-                t += "0";
+                Padding += "0";
             }
 
-            Debug.Log("Text text: " + t);
+            Debug.Log("Text text: " + Padding);
             // Padding goes on the right, so trailing zeros mark unused high digits.
-            n += t;
+            Digits += Padding;
 
-            Debug.Log("Text number: " + n + ", Lenght: " + n.Length);
+            Debug.Log("Text number: " + Digits + ", Lenght: " + Digits.Length);
 
             bool Empty = true;
 
@@ -42,12 +42,12 @@ public class PlayerScoresSlotContainer : MonoBehaviour
             // zeros below it are still drawn.
             for (int i = PlayerBoxesNumbers.Length - 1; i >= 0; i--)
             {
-                if (Convert.ToInt32(n[i].ToString()) != 0)
+                if (Convert.ToInt32(Digits[i].ToString()) != 0)
                 {
                     Empty = false;
                 }
 
-                PlayerBoxesNumbers[i].sprite = !Empty ? BoxNumbers[Convert.ToInt32(n[i].ToString())] : null;
+                PlayerBoxesNumbers[i].sprite = !Empty ? BoxNumbers[Convert.ToInt32(Digits[i].ToString())] : null;
             }
         }
         else

@@ -48,11 +48,11 @@ public class ScoresController : MonoBehaviour
     {
         NextButton.interactable = false;
 
-        // Four or more players use the smaller slot prefab, despite the flag's name.
-        bool BigSlot = ScoredPlayers.Count >= 4;
+        // Four or more players use the smaller slot prefab.
+        bool LittleSlot = ScoredPlayers.Count >= 4;
         for (byte i = 0; i < ScoredPlayers.Count; i++)
         {
-            pssc.Add(Instantiate(BigSlot ? PlayerScoresSlotLttleContainerPrefab : PlayerScoresSlotBigContainerPrefab, ScoresHandlerTransform));
+            pssc.Add(Instantiate(LittleSlot ? PlayerScoresSlotLttleContainerPrefab : PlayerScoresSlotBigContainerPrefab, ScoresHandlerTransform));
             pssc[i].GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
 
             // A crown marks score 0; ScoreNumbers is indexed by PlayerScore, so every score needs
